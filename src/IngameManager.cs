@@ -128,6 +128,7 @@ public class IngameManager : MonoBehaviour
 		// none was given. Both reset to 0 so each is handled once.
 		if (PlayerPrefs.GetInt("RewardWacthed") == 1)
 		{
+			rewardAdShown = true;
 			ShowObjects();
 			timer += 60f;
 			useTimer = true;
