@@ -4,7 +4,7 @@ public class FinishLine : MonoBehaviour
 {
 	public RaceModeIGM GameMAnager;
 
-	public int position = 1;
+	public int position = 0;
 
 	private void Start()
 	{
