@@ -70,7 +70,7 @@ public class PlayerDerbyScript : MonoBehaviour
                 managerScript.HealthImage.color = Color.red;
 
             }
-            else
+            else if (Health > 60)
             {
                 managerScript.HealthImage.color = Color.green;
             }
