@@ -43,11 +43,6 @@ public static class Scenes
 		{
 			var car = Car("Car" + i, "Player");
 			car.AddComponent<PlayerScript>();
-			// A second camera rides with the car and follows it.
-			var follow = Obj("FollowCamera", car.transform).AddComponent<SmoothFollow>();
-			Set(follow, "target", car.transform);
-			Set(follow, "rotationDamping", 2f);
-			Set(follow, "heightDamping", 2f);
 			m.PlayerVehicles[i] = Host.Asset(car);
 		}
 	}
@@ -85,8 +80,12 @@ public static class Scenes
 			car.AddComponent<AiData>().carMaterials = new[] { Mat("Opponent" + i + " Body", "Reflective/Bumped Specular"), Mat("Opponent" + i + " Glass", "Reflective/Bumped Specular") };
 			m.OpponentPlayers[i] = Host.Asset(car);
 		}
-		// The ghost zone rides on an opponent once it has found one.
-		Obj("GhostZone").AddComponent<OpponentFollow>();
+		// The ghost zone rides on an opponent once it has found one, and a second camera follows it.
+		var ghost = Obj("GhostZone").AddComponent<OpponentFollow>();
+		var follow = Obj("TVCamera").AddComponent<SmoothFollow>();
+		Set(follow, "target", ghost.transform);
+		Set(follow, "rotationDamping", 2f);
+		Set(follow, "heightDamping", 2f);
 		// A flag waves while the lights run, and the barrier goes at green.
 		var flag = Obj("Flag", active: false);
 		var entries = new TimedObjectActivator.Entry[]
