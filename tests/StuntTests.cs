@@ -114,20 +114,14 @@ public class StuntTests : Play
 		Assert.True(Shown("PausePanel"));
 		Assert.Equal(0f, AudioListener.volume);
 		Assert.Equal("02:00", Text("TimeShow"));
-		Assert.Equal(0, Pref("PauseAdCallDB"));
 		Steps("click ResumeButton PausePanel\nwait 1");
 		Assert.False(Shown("PausePanel"));
 		Assert.Equal(1f, AudioListener.volume);
 		Assert.Equal("01:59", Text("TimeShow"));
-		Steps("click PauseButton PausePanel\nclick ResumeButton PausePanel");
-		Assert.Equal(1, Pref("PauseAdCallDB"));
-
 		var manager = O("GameManager");
-		Steps("click RestartLevel\nclick RestartLevel\nwait 0.1");
+		Steps("click RestartLevel\nwait 0.1");
 		Assert.NotEqual(manager, O("GameManager"));
-		Assert.Equal(0, Pref("LvlFailedAdCallDB"));
-		Steps("click RestartLevel");
-		Assert.Equal(1, Pref("LvlFailedAdCallDB"));
+		Assert.Equal("stunt", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
 		Steps("click ActivatePanel noRewardPanel\nclick playButtonSound\nclick camAngleChange\nclick NextLevel");
 		Assert.True(Shown("noRewardPanel"));

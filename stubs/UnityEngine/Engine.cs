@@ -12,7 +12,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float time { get; internal set; }
+		public static float time => (float)Host.now;
 		public static float timeScale = 1f;
 	}
 

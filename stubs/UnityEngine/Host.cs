@@ -19,9 +19,10 @@ namespace UnityEngine
 
 		internal static readonly List<GameObject> scene = new List<GameObject>();
 		internal static readonly List<Routine> routines = new List<Routine>();
-		static readonly List<(float due, Object obj)> destroys = new List<(float, Object)>();
+		static readonly List<(double due, Object obj)> destroys = new List<(double, Object)>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static bool loading;
+		internal static double now;
 		static int frameCount;
 		internal static string pendingScene;
 
@@ -54,15 +55,15 @@ namespace UnityEngine
 		public static void Frame(float seconds)
 		{
 			Time.deltaTime = seconds * Time.timeScale;
-			Time.time += Time.deltaTime;
+			now += Time.deltaTime;
 			frameCount++;
 			var live = All();
 			foreach (var b in live) if (b.live && !b.started) { b.started = true; Call(b, "Start"); }
 			foreach (var b in live) if (b.live && b.started) Call(b, "Update");
 			foreach (var r in routines.ToArray())
-				if (routines.Contains(r) && frameCount >= r.frame && Time.time >= r.due && (r.owner.destroyed || !r.Step())) routines.Remove(r);
+				if (routines.Contains(r) && frameCount >= r.frame && now >= r.due && (r.owner.destroyed || !r.Step())) routines.Remove(r);
 			foreach (var b in All()) if (b.live && b.started) Call(b, "LateUpdate");
-			foreach (var d in destroys.Where(d => Time.time >= d.due).ToList()) { destroys.Remove(d); DestroyNow(d.obj); }
+			foreach (var d in destroys.Where(d => now >= d.due).ToList()) { destroys.Remove(d); DestroyNow(d.obj); }
 			if (pendingScene != null) Load(pendingScene);
 		}
 
@@ -71,7 +72,7 @@ namespace UnityEngine
 			internal readonly MonoBehaviour owner;
 			internal readonly string method;
 			readonly IEnumerator co;
-			internal float due;
+			internal double due;
 			internal int frame;
 
 			internal Routine(MonoBehaviour owner, string method, IEnumerator co, float delay)
@@ -79,7 +80,7 @@ namespace UnityEngine
 				this.owner = owner;
 				this.method = method;
 				this.co = co;
-				due = Time.time + delay;
+				due = now + delay;
 				frame = frameCount + 1;
 			}
 
@@ -88,7 +89,7 @@ namespace UnityEngine
 			{
 				if (co == null) { Call(owner, method); return false; }
 				if (!co.MoveNext()) return false;
-				due = Time.time + (co.Current is WaitForSeconds w ? w.seconds : 0f);
+				due = now + (co.Current is WaitForSeconds w ? w.seconds : 0f);
 				frame = frameCount + 1;
 				return true;
 			}
@@ -132,7 +133,7 @@ namespace UnityEngine
 			if (!b.awake && wasAwake) routines.RemoveAll(r => r.owner == b && r.method == null);
 		}
 
-		internal static void Destroy(Object obj, float t) => destroys.Add((Time.time + t, obj));
+		internal static void Destroy(Object obj, float t) => destroys.Add((now + t, obj));
 
 		static void DestroyNow(Object obj)
 		{
