@@ -10,7 +10,7 @@ using UnityStandardAssets.Utility;
 /// </summary>
 public static class Scenes
 {
-	public const int Levels = 10;
+	const int Levels = 10;
 	static Transform canvas;
 
 	static readonly string[] panels = { "PausePanel", "MissionCompletePanel", "MissionCompletePanel/NextBTN", "MissionFailPanel", "timeFinishedPanel", "noRewardPanel" };
@@ -38,13 +38,7 @@ public static class Scenes
 			d.spawnPoint = Obj("Spawn", d.transform).transform;
 			Obj("Finish", d.transform, new Vector3(0f, 0f, 300f), tag: "finish").AddComponent<BoxCollider>();
 		}
-		m.PlayerVehicles = new GameObject[3];
-		for (int i = 0; i < 3; i++)
-		{
-			var car = Car("Car" + i, "Player");
-			car.AddComponent<PlayerScript>();
-			m.PlayerVehicles[i] = Host.Asset(car);
-		}
+		m.PlayerVehicles = PlayerCars<PlayerScript>();
 	}
 
 	static void Race()
@@ -65,13 +59,7 @@ public static class Scenes
 			Obj("FinishLine", d.transform, new Vector3(0f, 0f, 300f)).AddComponent<FinishLine>();
 			Obj("AiOutOfBounds", d.transform, tag: "aicollider").AddComponent<BoxCollider>();
 		}
-		m.PlayerVehicles = new GameObject[3];
-		for (int i = 0; i < 3; i++)
-		{
-			var car = Car("Car" + i, "Player");
-			car.AddComponent<PlayerRaceScript>();
-			m.PlayerVehicles[i] = Host.Asset(car);
-		}
+		m.PlayerVehicles = PlayerCars<PlayerRaceScript>();
 		m.OpponentPlayers = new GameObject[2];
 		for (int i = 0; i < 2; i++)
 		{
@@ -213,6 +201,18 @@ public static class Scenes
 			for (int w = 0; w < 3; w++) containers[i].waypoints.Add(Obj("Waypoint" + w, containers[i].transform, new Vector3(5f + 5f * i, 0f, 50f + 100f * w)).transform);
 		}
 		return containers;
+	}
+
+	static GameObject[] PlayerCars<T>() where T : Component, new()
+	{
+		var cars = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			cars[i] = Car("Car" + i, "Player");
+			cars[i].AddComponent<T>();
+			Host.Asset(cars[i]);
+		}
+		return cars;
 	}
 
 	static GameObject Car(string name, string tag)

@@ -137,16 +137,11 @@ namespace UnityEngine
 
 		static void DestroyNow(Object obj)
 		{
-			if (obj is GameObject g)
-			{
-				if (g.destroyed) return;
-				var tree = Tree(g);
-				Change(Behaviours(g), () => { foreach (var x in tree) { x.destroyed = true; x.components.ForEach(c => c.destroyed = true); } });
-				g.transform.m_Parent?.children.Remove(g.transform);
-				scene.RemoveAll(x => x.destroyed);
-			}
-			else if (obj is Component c) Change(new List<Behaviour> { c as Behaviour }.Where(b => b != null).ToList(), () => { c.destroyed = true; c.gameObject.components.Remove(c); });
-			else if (obj is not null) obj.destroyed = true;
+			if (obj is not GameObject g || g.destroyed) return;
+			var tree = Tree(g);
+			Change(Behaviours(g), () => { foreach (var x in tree) { x.destroyed = true; x.components.ForEach(c => c.destroyed = true); } });
+			g.transform.m_Parent?.children.Remove(g.transform);
+			scene.RemoveAll(x => x.destroyed);
 		}
 
 		internal static T FindObjectOfType<T>() where T : Object
