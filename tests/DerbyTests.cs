@@ -4,11 +4,6 @@ using Xunit;
 
 public class DerbyTests : Play
 {
-	static void Hit(string car, string by, int times)
-	{
-		for (int i = 0; i < times; i++) Steps($"hit \"{car}\" \"{by}\" 5");
-	}
-
 	[Fact]
 	public void StartSpawnsOpponentsWithTheirOwnBarsAndTheCountdownFreesThem()
 	{

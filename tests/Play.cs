@@ -24,6 +24,12 @@ public abstract class Play
 		foreach (var line in steps.Split('\n')) Assert.True(Program.Step(line), line);
 	}
 
+	// Hits the car that many times, hard enough to count.
+	protected static void Hit(string car, string by, int times)
+	{
+		for (int i = 0; i < times; i++) Steps($"hit \"{car}\" \"{by}\" 5");
+	}
+
 	protected static GameObject O(string name) => Program.Find(name);
 	protected static T Get<T>(string name) => O(name).GetComponent<T>();
 	protected static string Text(string name) => Get<Text>(name).text;

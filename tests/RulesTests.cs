@@ -33,7 +33,11 @@ public class RulesTests : Play
 		Start(mode, $"pref CurrentLevel {level}\npref {key} {unlocked}\npref TotalPoints 1000\nwait 6");
 		if (mode == "stunt") Steps("trigger Car0(Clone) Finish");
 		if (mode == "race") Steps("trigger FinishLine Car0(Clone)");
-		for (int i = 0; i < (mode == "derby" ? 11 : 0); i++) Steps("hit \"opponent Car0\" Player 5\nhit \"opponent Car1\" Player 5");
+		if (mode == "derby")
+		{
+			Hit("opponent Car0", "Player", 11);
+			Hit("opponent Car1", "Player", 11);
+		}
 		Steps("wait 3.1");
 		Assert.Equal(points.ToString(), Text("currentPoints"));
 		Assert.Equal(1000 + points, Pref("TotalPoints"));

@@ -41,7 +41,7 @@ public class UtilityTests : Play
 	public void TheWrecksBlastDestroysItselfAndLeavesItsDebris()
 	{
 		Start("derby", "wait 0.1");
-		for (int i = 0; i < 11; i++) Steps("hit Player Wall 5");
+		Hit("Player", "Wall", 11);
 		Assert.True(Shown("SmokeBlast"));
 		Steps("wait 2.9");
 		Assert.NotNull(Host.Find("SmokeBlast"));
