@@ -75,20 +75,21 @@ public class PlayerRaceScript : MonoBehaviour
         }
     }
     /// <summary>
-    /// Respawns at the previous checkpoint, facing the current one. This needs counter to be at
-    /// least 1, and a counter of 0 would index path[-1].
+    /// Respawns at the previous checkpoint, facing the current one; short of the first
+    /// checkpoint, at the first one, facing the second.
     /// </summary>
     public void Respawn()
     {
         if(!managerScript.GameFinished)
         {
+            int last = counter > 0 ? counter - 1 : 0;
             RB.velocity = Vector3.zero;
-            transform.position = path[counter - 1].position;
+            transform.position = path[last].position;
             // The camera is moved as well, so it does not sweep across the map after the jump.
-            managerScript.rccCamerascript.transform.position = path[counter - 1].position;
+            managerScript.rccCamerascript.transform.position = path[last].position;
 
             // LookRotation gives a zero-length vector warning if the two points coincide.
-            Vector3 relativePos = path[counter].position - transform.position;
+            Vector3 relativePos = path[last + 1].position - transform.position;
             Quaternion targetRotation = Quaternion.LookRotation(relativePos);
             transform.rotation = targetRotation;
         }

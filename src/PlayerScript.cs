@@ -89,14 +89,15 @@ public class PlayerScript : MonoBehaviour
     }
     /// <summary>
     /// This uses the checkpoint's own rotation, unlike the race version, which faces the next
-    /// point. It needs counter to be at least 1.
+    /// point. Short of the first checkpoint, it respawns at the first one.
     /// </summary>
     public void Respawn()
     {
         oldCarDialogControl_event(); // Dialogue Control
+        int last = counter > 0 ? counter - 1 : 0;
         RB.velocity = Vector3.zero;
-        transform.position = path[counter - 1].position;
-        managerScript.rccCamerascript.transform.position = path[counter - 1].position;
-        transform.rotation = path[counter - 1].rotation;
+        transform.position = path[last].position;
+        managerScript.rccCamerascript.transform.position = path[last].position;
+        transform.rotation = path[last].rotation;
     }
 }

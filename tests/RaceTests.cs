@@ -58,6 +58,11 @@ public class RaceTests : Play
 		Assert.True(Get<Rigidbody>(Car).isKinematic);
 		Steps("trigger FinishLine Car0(Clone)\nmove Car0(Clone) 1100 0 150\nclick ResetCar\ntrigger Car0(Clone) OutOfBounds");
 		Near(new Vector3(1100f, 0f, 150f), At(Car));
+
+		// Short of the first checkpoint, the car is put on it, facing the second.
+		Start("race", "wait 0.04\nmove Checkpoint0 0 0 50\nwait 0.1\nclick ResetCar");
+		Near(new Vector3(0f, 0f, 50f), At(Car));
+		Near(At("Checkpoint1") - At(Car), O(Car).transform.rotation * Vector3.forward * Vector3.Distance(At("Checkpoint1"), At(Car)));
 	}
 
 	[Fact]

@@ -73,6 +73,10 @@ public class StuntTests : Play
 		Steps("move Car0(Clone) 2050 0 250\nclick ResetCar");
 		Near(new Vector3(2000f, 0f, 200f), At(Car));
 		Assert.False(Shown("oldCarShowDialogue"));
+
+		// Short of the first checkpoint, the car is put on it.
+		Start("stunt", "wait 0.04\nmove Checkpoint0 0 0 50\nwait 0.1\ntrigger Car0(Clone) OutOfBounds");
+		Near(new Vector3(0f, 0f, 50f), At(Car));
 	}
 
 	// The old-car limits, by level and car, in the spawn and in the respawn's dialogue.
