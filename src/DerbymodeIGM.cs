@@ -447,12 +447,12 @@ public class DerbyModeIGM : MonoBehaviour
     public void showCarckPanel()
     {
         
-        if (IsInvoking("UpdateTotalCarsLeft"))
+        if (IsInvoking("HideCrackPanel"))
         {
-            CancelInvoke("UpdateTotalCarsLeft");
+            CancelInvoke("HideCrackPanel");
         }
             CrackPanel.SetActive(true);
-        // Each call schedules its own hide one second later.
+        // A pending hide is cancelled, so the panel stays one second after the last hit.
         Invoke("HideCrackPanel",1);
     }
 

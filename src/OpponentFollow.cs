@@ -7,8 +7,8 @@ public class OpponentFollow : MonoBehaviour
 
     private void Start()
     {
-        // Delayed three seconds so the AI car exists; until then target is null and trigger
-        // callbacks would throw.
+        // Delayed three seconds so the AI car exists; until then target is null and the trigger
+        // callbacks do nothing.
         Invoke("FindTarget", 3f);
     }
 
@@ -33,7 +33,7 @@ public class OpponentFollow : MonoBehaviour
 
     public void OnTriggerEnter(Collider col)
     {
-        if (col.tag == "Player")
+        if (col.tag == "Player" && target)
         {
             for (int i = 0; i < target.GetComponent<AiData>().carMaterials.Length; i++)
             {
@@ -45,7 +45,7 @@ public class OpponentFollow : MonoBehaviour
 
     public void OnTriggerExit(Collider col)
     {
-        if (col.tag == "Player")
+        if (col.tag == "Player" && target)
         {
             for (int i = 0; i < target.GetComponent<AiData>().carMaterials.Length; i++)
             {

@@ -454,6 +454,7 @@ public class RaceModeIGM : MonoBehaviour
             }
             else
             {
+                GameFinished = true;
                 LevelFailInfo.text = "Opponent Wins...";
                 MissionFailPanel.SetActive(true);
                 LevelFail();
