@@ -87,8 +87,8 @@ public class DerbyModeIGM : MonoBehaviour
         // explicitly.
         Physics.IgnoreLayerCollision(8, 10, false);
         #region Skybox
-        int a = Random.Range(0, Skyboxes.Length);
-        RenderSettings.skybox = Skyboxes[a];
+        int skyboxIndex = Random.Range(0, Skyboxes.Length);
+        RenderSettings.skybox = Skyboxes[skyboxIndex];
         currentSkybox = RenderSettings.skybox;
         #endregion
 

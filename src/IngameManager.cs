@@ -109,8 +109,8 @@ public class IngameManager : MonoBehaviour
 		AudioListener.volume = 1f;
 		// Random.Range with int arguments excludes the upper bound, so every skybox index is
 		// valid; an empty array would throw here.
-		int num = Random.Range(0, Skyboxes.Length);
-		RenderSettings.skybox = Skyboxes[num];
+		int skyboxIndex = Random.Range(0, Skyboxes.Length);
+		RenderSettings.skybox = Skyboxes[skyboxIndex];
 		currentSkybox = RenderSettings.skybox;
 		SetControls();
 		// Must run before SpawnPlayerVehicle, which reads spawnPoint and currentLevel set here.

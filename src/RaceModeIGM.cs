@@ -60,8 +60,8 @@ public class RaceModeIGM : MonoBehaviour
         Physics.IgnoreLayerCollision(8, 10, true);
         Time.timeScale = 1;
         AudioListener.volume = 1;
-        int xx = UnityEngine.Random.Range(0, Skyboxes.Length);
-        RenderSettings.skybox = Skyboxes[xx];
+        int skyboxIndex = UnityEngine.Random.Range(0, Skyboxes.Length);
+        RenderSettings.skybox = Skyboxes[skyboxIndex];
         currentSkybox = RenderSettings.skybox;
         // The order matters: controls first, then setEnviornment, which sets currentLevel and
         // spawnPoint, and only then the spawns that use them.
