@@ -8,7 +8,7 @@ public class FinishLine : MonoBehaviour
 
 	private void Start()
 	{
-		GameMAnager = Object.FindObjectOfType<RaceModeIGM>();
+		GameMAnager = FindObjectOfType<RaceModeIGM>();
 	}
 
 	private void Update()

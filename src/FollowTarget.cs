@@ -19,23 +19,23 @@ public class FollowTarget : MonoBehaviour
 	{
 		// Unity's bool conversion is false for a destroyed object, so a destroyed target is caught
 		// here as well as an unset one.
-		if ((bool)target)
+		if (target)
 		{
-			base.transform.position = target.position - distance;
+			transform.position = target.position - distance;
 		}
 		else
 		{
 			// When the target is gone this bar removes itself.
 			DestroyTarget();
 		}
-		if ((bool)lookat)
+		if (lookat)
 		{
-			base.transform.LookAt(lookat);
+			transform.LookAt(lookat);
 		}
 	}
 
 	public void DestroyTarget()
 	{
-		Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 }

@@ -261,7 +261,7 @@ public class IngameManager : MonoBehaviour
 	public void SpawnPlayerVehicle()
 	{
 		// SelectedVehicle must be a valid index into PlayerVehicles.
-		Player = Object.Instantiate(PlayerVehicles[PlayerPrefs.GetInt("SelectedVehicle")], spawnPoint.position, spawnPoint.rotation);
+		Player = Instantiate(PlayerVehicles[PlayerPrefs.GetInt("SelectedVehicle")], spawnPoint.position, spawnPoint.rotation);
 		rccCamerascript.playerCar = Player.transform;
 		// Branches are checked in order, so any level from 4 up with vehicle 0 always takes this
 		// first branch. Example: a maxspeed of 200 becomes 100.
@@ -530,17 +530,17 @@ public class IngameManager : MonoBehaviour
 	{
 		if (currentLevel >= 4 && PlayerPrefs.GetInt("SelectedVehicle") == 0)
 		{
-			oldCarShowDialogue.SetActive(value: true);
+			oldCarShowDialogue.SetActive(true);
 			oldcarText.text = "THIS CAR IS TOO OLD TO PERFORM NEW STUNTS!\nBUY NEW CAR FROM MAIN MENU";
 		}
 		else if (currentLevel >= 6 && (PlayerPrefs.GetInt("SelectedVehicle") == 0 || PlayerPrefs.GetInt("SelectedVehicle") == 1))
 		{
-			oldCarShowDialogue.SetActive(value: true);
+			oldCarShowDialogue.SetActive(true);
 			oldcarText.text = "THIS CAR IS TOO OLD TO PERFORM NEW STUNTS!\nBUY NEW MIGHTY CAR FROM MAIN MENU";
 		}
 		else if (currentLevel >= 8 && (PlayerPrefs.GetInt("SelectedVehicle") == 0 || PlayerPrefs.GetInt("SelectedVehicle") == 1 || PlayerPrefs.GetInt("SelectedVehicle") == 2))
 		{
-			oldCarShowDialogue.SetActive(value: true);
+			oldCarShowDialogue.SetActive(true);
 			oldcarText.text = "THIS CAR IS TOO OLD TO PERFORM NEW STUNTS!\nBUY NEW BEAST CAR FROM MAIN MENU";
 		}
 	}

@@ -19,7 +19,7 @@ public class PlayerDerbyScript : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        rccscript = this.GetComponent<RCC_CarControllerV3>().GetComponent<RCC_CarControllerV3>();
+        rccscript = this.GetComponent<RCC_CarControllerV3>();
         managerScript = FindObjectOfType<DerbyModeIGM>();
         RB = GetComponent<Rigidbody>();
         // Replaces any wheel models set in the inspector with the controller's four wheel
@@ -57,7 +57,7 @@ public class PlayerDerbyScript : MonoBehaviour
                 Health = 100;
             }
             // Fill runs from 0 to 1, for example 70 health gives a fill of 0.7.
-            managerScript.HealthImage.fillAmount = Health / 100f; ;
+            managerScript.HealthImage.fillAmount = Health / 100f;
             // On healing the colour is always recomputed, green above 60, so recovering from red
             // turns the bar back to green.
             if (Health <= 60 && Health > 40 && managerScript.HealthImage.color != Color.yellow)
@@ -116,7 +116,7 @@ public class PlayerDerbyScript : MonoBehaviour
                 {
                     managerScript.showCarckPanel();
                     Health -= 10;
-                    managerScript.HealthImage.fillAmount = Health / 100f; ;
+                    managerScript.HealthImage.fillAmount = Health / 100f;
                     // Unlike healing, there is no green branch here, because damage can only lower
                     // health.
                     if (Health <= 60 && Health > 40 && managerScript.HealthImage.color != Color.yellow)
@@ -142,7 +142,7 @@ public class PlayerDerbyScript : MonoBehaviour
 
                     }
                 }
-                else if (Health <= 0 & !vehicleDestroyed)
+                else if (Health <= 0 && !vehicleDestroyed)
                 {
                     vehicleDestroyed = true;
                     // Gives an upward and forward velocity kick at the impact point, independent
@@ -188,7 +188,7 @@ public class PlayerDerbyScript : MonoBehaviour
                     managerScript.showCarckPanel();
 
                     Health -= 10;
-                    managerScript.HealthImage.fillAmount = Health / 100f; ;
+                    managerScript.HealthImage.fillAmount = Health / 100f;
                     if (Health <= 60 && Health > 40 && managerScript.HealthImage.color != Color.yellow)
                     {
                         managerScript.HealthImage.color = Color.yellow;
@@ -210,7 +210,7 @@ public class PlayerDerbyScript : MonoBehaviour
 
                     }
                 }
-                else if (Health <= 0 & !vehicleDestroyed)
+                else if (Health <= 0 && !vehicleDestroyed)
                 {
                     vehicleDestroyed = true;
                     RB.AddForceAtPosition(new Vector3(0, 3, 3), contact.point, ForceMode.VelocityChange);

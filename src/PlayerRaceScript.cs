@@ -21,8 +21,8 @@ public class PlayerRaceScript : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        rccscript = this.GetComponent<RCC_CarControllerV3>().GetComponent<RCC_CarControllerV3>();
-        managerScript = FindObjectOfType<RaceModeIGM>().GetComponent<RaceModeIGM>();
+        rccscript = this.GetComponent<RCC_CarControllerV3>();
+        managerScript = FindObjectOfType<RaceModeIGM>();
         // Checkpoints come from the level chosen by the manager, so the manager must have set
         // currentLevel in its own Start before this runs.
         PathGroup = managerScript.LevlesScript[managerScript.currentLevel].checkpoints;

@@ -27,8 +27,8 @@ public class PlayerScript : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        rccscript = this.GetComponent<RCC_CarControllerV3>().GetComponent<RCC_CarControllerV3>();
-        managerScript = FindObjectOfType<IngameManager>().GetComponent<IngameManager>();
+        rccscript = this.GetComponent<RCC_CarControllerV3>();
+        managerScript = FindObjectOfType<IngameManager>();
         PathGroup = managerScript.LevlesScript[managerScript.currentLevel].checkpoints;
         GetPathPoints();
         Target = path[counter];

@@ -256,13 +256,13 @@ public class RaceModeIGM : MonoBehaviour
             minutes = (int)timer / 60;
             seconds = (int)timer % 60;
             TimeShow.text = string.Format("{0:00}:{1:00}", minutes, seconds);
-            if ((timer > 0))
+            if (timer > 0)
             {
                 // Red below 15 seconds. Between 15 and 16 seconds neither branch runs, so the
                 // colour is left as it was.
-                if ((seconds < 15) && (minutes == 0) && TimeShow.color != Color.red)
+                if (seconds < 15 && minutes == 0 && TimeShow.color != Color.red)
                     TimeShow.color = Color.red;
-                else if (((timer > 15)) && TimeShow.color != Color.green)
+                else if (timer > 15 && TimeShow.color != Color.green)
                     TimeShow.color = Color.green;
             }
             else
